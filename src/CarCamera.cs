@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members, so it adds nothing beyond being present on a GameObject.
+/// </summary>
+public class CarCamera : MonoBehaviour
+{
+	
+}
