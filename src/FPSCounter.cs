@@ -75,7 +75,7 @@ public class FPSCounter : MonoBehaviour,IPointerDownHandler, IDragHandler {
 		timeleft -= Time.deltaTime;
 		// Each frame adds its instantaneous rate, scaled by timeScale. For example, 25 frames at
 		// 0.02 s give accum 1250, which is shown as 50.00 FPS; while paused, each frame adds 0.
-		accum += Time.timeScale/Time.deltaTime;
+		accum += Time.deltaTime > 0 ? Time.timeScale/Time.deltaTime : 0;
 		++frames;
 
 		// Interval ended - update GUI text and start new interval
