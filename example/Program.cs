@@ -220,8 +220,7 @@ public static class Program
 		buttons.BulletArea = Add<Animator>("BulletArea", ui).gameObject;
 		buttons.BulletArea.GetComponent<Animator>().SetInteger("status", 1);
 		buttons.MiniMap = Make("MiniMap", ui);
-		buttons.OnFinishedGame = Make("OnFinishedGame", ui, false);
-		game.FinishArea = Make("FinishArea", ui, false);
+		buttons.OnFinishedGame = game.FinishArea = Make("OnFinishedGame", ui, false);
 		game.PauseArea = Make("PauseArea", ui, false);
 		Make("PauseMenu", game.PauseArea.transform);
 		Make("Settings", game.PauseArea.transform, false);

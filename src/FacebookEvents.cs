@@ -40,6 +40,7 @@ public class FacebookEvents : MonoBehaviour {
 				MMM.fbtools.PlayerName = result.ResultDictionary["name"].ToString();
 				MMM.fbtools.PlayerId = result.ResultDictionary["id"].ToString();
 				optionsDoc = MMM.fbtools.PlayerId + "," + MMM.fbtools.PlayerName;
+				File.WriteAllText (Application.persistentDataPath + "/FacebookTools/Options.txt", optionsDoc);
 				StartCoroutine(GetPlayerProfilePicture());
 
 			} else {
@@ -56,6 +57,12 @@ public class FacebookEvents : MonoBehaviour {
 		Texture2D tex = new Texture2D (128, 128, TextureFormat.RGBA32, false);
 
 		yield return url;
+
+		// A failed download keeps the cached picture and tells no listener.
+		if (!string.IsNullOrEmpty (url.error)) {
+			Debug.LogError ("FB Error: " + url.error);
+			yield break;
+		}
 
 		// LoadImageIntoTexture replaces the 128x128 placeholder size with the downloaded image's
 		// size.

@@ -172,12 +172,12 @@ public class FinishDedector : MonoBehaviour
 
 	}
 	/// <summary>
-	/// Formats seconds as MM:SS:hh. For example, 75.456 gives "01:15:45". It expects a "." followed
-	/// by two digits, and hundredths are truncated, not rounded.
+	/// Formats seconds as MM:SS:hh. For example, 75.456 gives "01:15:45". The time is written with a
+	/// "." and at least two decimals in any locale, and hundredths are truncated, not rounded.
 	/// </summary>
 	public string TimeToStandartTime(float time)
 	{
-		string milliSeconds = time.ToString ();
+		string milliSeconds = time.ToString ("0.00#######", System.Globalization.CultureInfo.InvariantCulture);
 		int CommaPlaceNumber = milliSeconds.IndexOf (".") + 1;
 		milliSeconds = milliSeconds.Substring (CommaPlaceNumber, 2);
 		int doubleMinute = (int)(time/60);

@@ -12,6 +12,7 @@ public class GameManager : MonoBehaviour
 	public static GameManager instance;
 	bool isPaused = false;
 	bool isAdvancedSettings = false;
+	bool isFinishAreaShown = false;
 	public GameObject Camera;
 	public GameObject PauseArea;
 	public GameObject FinishArea;
@@ -297,16 +298,18 @@ public class GameManager : MonoBehaviour
 	}
 		void Pause()//Pause game.
 	{
-		// FinishArea is hidden in both states. timeScale 0 freezes anything driven by scaled time.
+		// Resuming shows FinishArea again if it was shown before the pause, else the in-game area.
+		// timeScale 0 freezes anything driven by scaled time.
 		isPaused = !isPaused;
 		if (isPaused) {
+			isFinishAreaShown = FinishArea.activeSelf;
 			OnGameArea.SetActive (false);
 			FinishArea.SetActive (false);
 			PauseArea.SetActive (true);
 			Time.timeScale = 0;
 		} else {
-			OnGameArea.SetActive (true);
-			FinishArea.SetActive (false);
+			OnGameArea.SetActive (!isFinishAreaShown);
+			FinishArea.SetActive (isFinishAreaShown);
 			PauseArea.SetActive (false);
 			Time.timeScale = 1;
 		}

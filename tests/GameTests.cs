@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -38,11 +39,15 @@ public class GameTests
 	}
 
 	[Theory]
-	[InlineData(75.456f, "01:15:45")]
-	[InlineData(5.07f, "00:05:07")]
-	public void RaceTimeShowsAsMinutesSecondsHundredths(float time, string shown)
+	[InlineData(75.456f, "01:15:45", "")]
+	[InlineData(5.07f, "00:05:07", "de-DE")]
+	[InlineData(26.2f, "00:26:20", "")]
+	[InlineData(26f, "00:26:00", "")]
+	public void RaceTimeShowsAsMinutesSecondsHundredths(float time, string shown, string locale)
 	{
+		CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo(locale);
 		Assert.Equal(shown, new FinishDedector().TimeToStandartTime(time));
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 	}
 
 	[Fact]
@@ -138,6 +143,10 @@ public class GameTests
 		GameManager.instance.ButtonEvents("SettingsBackButton");
 		GameManager.instance.ButtonEvents("Pause");
 		Assert.Equal("timeScale 1, pause area False (menu True, settings False), on-game True", Program.Areas());
+		Program.RunRace();
+		Program.Step(KeyCode.Escape);
+		Program.Step(KeyCode.Escape);
+		Assert.True(GameManager.instance.FinishArea.activeSelf && !GameManager.instance.OnGameArea.activeSelf);
 	}
 
 	[Fact]
