@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using API = Facebook.Unity.FB;
 using Facebook.Unity;
 using System;
 using System.IO;
@@ -35,7 +34,6 @@ public class GameManager : MonoBehaviour
 	void Awake()//Singleton
 	{
 		// The latest GameManager always replaces instance, so the current scene's one wins.
-		instance = null;
 		instance = this;
 		// An empty or unknown saved value leaves the toggles as set in the scene.
 		if(!string.IsNullOrEmpty(PlayerPrefs.GetString("control"))){
@@ -241,13 +239,13 @@ public class GameManager : MonoBehaviour
 
 			// Share reads facebookId from PlayerPrefs, so every path stores the id before calling
 			// it. A cancelled login does nothing.
-			if (API.IsLoggedIn) {
+			if (FB.IsLoggedIn) {
 				Share (rankforFB);
 			} else {
-				API.Init (delegate() {
-					if (API.IsLoggedIn) {
+				FB.Init (delegate() {
+					if (FB.IsLoggedIn) {
 
-						API.API ("/me?fields=id,name", HttpMethod.GET, result => {
+						FB.API ("/me?fields=id,name", HttpMethod.GET, result => {
 							if (string.IsNullOrEmpty (result.Error)) {
 								PlayerPrefs.SetString ("facebookId", result.ResultDictionary ["id"].ToString ());
 								Share (rankforFB);
@@ -257,10 +255,10 @@ public class GameManager : MonoBehaviour
 						});		
 
 					} else {
-					 API.LogInWithReadPermissions (new List<string>() { "public_profile", "email", "user_friends"}, delegate(ILoginResult result) {
-							if (API.IsLoggedIn) {
+					 FB.LogInWithReadPermissions (new List<string>() { "public_profile", "email", "user_friends"}, delegate(ILoginResult result) {
+							if (FB.IsLoggedIn) {
 
-								API.API ("/me?fields=id,name", HttpMethod.GET, result2 => {
+								FB.API ("/me?fields=id,name", HttpMethod.GET, result2 => {
 									if (string.IsNullOrEmpty (result2.Error)) {
 										PlayerPrefs.SetString ("facebookId", result2.ResultDictionary ["id"].ToString ());
 										Share (rankforFB);
@@ -285,7 +283,7 @@ public class GameManager : MonoBehaviour
 		}
 	void Share(string Rank) {
 		// The message uses rankforFB, which is set by the most recent SetFinishUis.
-		API.FeedShare (
+		FB.FeedShare (
 			PlayerPrefs.GetString ("facebookId"),
 			new System.Uri ("https://play.google.com/store/apps/details?id=com.example.carwar"),
 			"I am " + rankforFB + " in this Race!",
