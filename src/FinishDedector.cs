@@ -63,7 +63,7 @@ public class FinishDedector : MonoBehaviour
 						StartCoroutine(MultipurposeText());
 					}
 				}//Check last lap
-				if(other.transform.parent.parent.gameObject.GetComponent<PlayerRank>().laps >= RaceManager.instance.Lap && !other.transform.parent.parent.GetComponent<PlayerRank>().isRaceFinished && !other.transform.parent.parent.gameObject.gameObject.GetComponent<AICarController>()) 
+				if(other.transform.parent.parent.gameObject.GetComponent<PlayerRank>().laps >= RaceManager.instance.Lap && !other.transform.parent.parent.GetComponent<PlayerRank>().isRaceFinished && !other.transform.parent.parent.gameObject.GetComponent<AICarController>()) 
 				{
 					//All Laps Completed
 					other.transform.parent.parent.gameObject.GetComponent<CarControllerV2>().isFinishedRace = true;
@@ -177,36 +177,36 @@ public class FinishDedector : MonoBehaviour
 	/// </summary>
 	public string TimeToStandartTime(float time)
 	{
-		string milliSeconds = time.ToString ("0.00#######", System.Globalization.CultureInfo.InvariantCulture);
-		int CommaPlaceNumber = milliSeconds.IndexOf (".") + 1;
-		milliSeconds = milliSeconds.Substring (CommaPlaceNumber, 2);
-		int doubleMinute = (int)(time/60);
-		int doubleSeconds = ((int)(time))%60;
-		int doubleMilliseconds = int.Parse (milliSeconds);
+		string hundredthsText = time.ToString ("0.00#######", System.Globalization.CultureInfo.InvariantCulture);
+		int CommaPlaceNumber = hundredthsText.IndexOf (".") + 1;
+		hundredthsText = hundredthsText.Substring (CommaPlaceNumber, 2);
+		int minutes = (int)(time/60);
+		int seconds = ((int)(time))%60;
+		int hundredths = int.Parse (hundredthsText);
 		// Each branch pads a one-digit part with a leading zero, for example 5 becomes "05".
-		if (doubleMinute.ToString ().Length == 2) {
-			if (doubleSeconds.ToString ().Length == 2) {
-				if (doubleMilliseconds.ToString ().Length == 2) {
-					return doubleMinute.ToString () + ":" + doubleSeconds.ToString () + ":" + doubleMilliseconds.ToString ();
+		if (minutes.ToString ().Length == 2) {
+			if (seconds.ToString ().Length == 2) {
+				if (hundredths.ToString ().Length == 2) {
+					return minutes.ToString () + ":" + seconds.ToString () + ":" + hundredths.ToString ();
 				} else
-					return doubleMinute.ToString () + ":" + doubleSeconds.ToString () + ":0" + doubleMilliseconds.ToString ();
+					return minutes.ToString () + ":" + seconds.ToString () + ":0" + hundredths.ToString ();
 			} else {
-				if (doubleMilliseconds.ToString ().Length == 2) {
-					return doubleMinute.ToString () + ":0" + doubleSeconds.ToString () + ":" + doubleMilliseconds.ToString ();
+				if (hundredths.ToString ().Length == 2) {
+					return minutes.ToString () + ":0" + seconds.ToString () + ":" + hundredths.ToString ();
 				} else
-					return doubleMinute.ToString () + ":0" + doubleSeconds.ToString () + ":0" + doubleMilliseconds.ToString ();
+					return minutes.ToString () + ":0" + seconds.ToString () + ":0" + hundredths.ToString ();
 			}
 		} else {
-			if(doubleSeconds.ToString ().Length == 2){
-				if (doubleMilliseconds.ToString ().Length == 2) {
-					return "0" + doubleMinute.ToString () + ":" + doubleSeconds.ToString () + ":" + doubleMilliseconds.ToString ();
+			if(seconds.ToString ().Length == 2){
+				if (hundredths.ToString ().Length == 2) {
+					return "0" + minutes.ToString () + ":" + seconds.ToString () + ":" + hundredths.ToString ();
 				} else
-					return "0" + doubleMinute.ToString () + ":" + doubleSeconds.ToString () + ":0" + doubleMilliseconds.ToString ();
+					return "0" + minutes.ToString () + ":" + seconds.ToString () + ":0" + hundredths.ToString ();
 			}else{
-				if (doubleMilliseconds.ToString ().Length == 2) {
-					return"0" + doubleMinute.ToString () + ":0" + doubleSeconds.ToString () + ":" + doubleMilliseconds.ToString ();
+				if (hundredths.ToString ().Length == 2) {
+					return"0" + minutes.ToString () + ":0" + seconds.ToString () + ":" + hundredths.ToString ();
 				} else
-					return "0" + doubleMinute.ToString () + ":0" + doubleSeconds.ToString () + ":0" + doubleMilliseconds.ToString ();
+					return "0" + minutes.ToString () + ":0" + seconds.ToString () + ":0" + hundredths.ToString ();
 			}
 		}
 
