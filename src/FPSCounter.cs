@@ -83,8 +83,7 @@ public class FPSCounter : MonoBehaviour,IPointerDownHandler, IDragHandler {
 		{
 			// display two fractional digits (f2 format)
 			float fps = accum/frames;
-			string format = System.String.Format("{0:F2} FPS",fps);
-			text1.text = format;
+			text1.text = System.String.Format("{0:F2} FPS",fps);
 
 			// Below 10 shows red, 10 to under 30 shows yellow, and 30 or more shows green.
 			if(fps < 10)
